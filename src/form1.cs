@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Configuration;
 using System.Drawing;
 using System.Windows.Forms;
 using RestSharp;
@@ -33,7 +34,7 @@ namespace Get2FACode
             try
             {
                 Text = "Tool Get 2FA | Đang get...";
-                var client = new RestClient("https://2fa.live/tok/" + Regex.Replace(txt2FA.Text, @"\s+", ""));
+                var client = new RestClient(ConfigurationManager.AppSettings["TokenUrl"] + Regex.Replace(txt2FA.Text, @"\s+", ""));
                 var request = new RestRequest();
                 var response = client.Get(request);
                 string code = Regex.Match(response.Content.ToString(), "{\"token\":\"(.*)\"}").Groups[1].ToString();
@@ -109,7 +110,7 @@ namespace Get2FACode
         }
         private void checkIP()
         {
-            var client = new RestClient("https://checkip.live/ip");
+            var client = new RestClient(ConfigurationManager.AppSettings["CheckIpUrl"]);
             var request = new RestRequest();
             var response = client.Get(request);
             string ip = Regex.Match(response.Content.ToString(), "\"ip\":\"(.*)\",\"accuracyRadius\"").Groups[1].ToString();

@@ -1,15 +1,32 @@
 using System;
+using System.Configuration;
+using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Media;
 using System.Reflection;
 using System.Windows.Forms;
-using Get2FACode;
 using Xunit;
 
 namespace Get2FACode.Tests
 {
-    public class Form1Tests : IDisposable
+    // Starts stubs/server.py, the stand-in for the two web services, where this project's App.config points them.
+    public class StandIn : IDisposable
+    {
+        private readonly Process server = Process.Start(new ProcessStartInfo("python3",
+            "server.py " + new Uri(ConfigurationManager.AppSettings["CheckIpUrl"]).Port)
+        { UseShellExecute = false, RedirectStandardOutput = true, WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory });
+
+        public StandIn()
+        {
+            if (server.StandardOutput.ReadLine() == null)
+                throw new InvalidOperationException("stubs/server.py did not start");
+        }
+
+        public void Dispose() => server.Kill();
+    }
+
+    public class Form1Tests : IClassFixture<StandIn>, IDisposable
     {
         private readonly Form1 form = new Form1();
         private readonly SoundPlayer player;
@@ -41,6 +58,20 @@ namespace Get2FACode.Tests
             box.Text = "";
             Assert.False(Find("lbGet").Enabled);
         }
+
+        [Fact]
+        public void GetShowsTheCodeOfTheSecretAndCopiesIt()
+        {
+            Find("txt2FA").Text = "jbsw y3dp ehpk 3pxp";
+            ((Button)Find("lbGet")).PerformClick();
+            var code = Find("lb2FACode").Text;
+            Assert.Matches("^[0-9]{6}$", code);
+            Assert.Equal(code, Clipboard.GetText());
+            Assert.Equal("Tool Get 2FA | Đã copy code vào clipboard", form.Text);
+        }
+
+        [Fact]
+        public void ShowsTheCallersIp() => Assert.Equal("127.0.0.1", Find("lbIP").Text);
 
         [Fact]
         public void SpeakerStopsTheMusicAndStartsItAgain()
